@@ -94,6 +94,9 @@ public class PlayerController : MonoBehaviour
             deathHandler = deathObj.GetComponent<DeathHandler>();
         }
 
+        if (saveBetweenSessions)
+            LoadSlotsFromPrefs();
+
         StartCoroutine(StartDelay());
     }
 
@@ -206,12 +209,6 @@ public class PlayerController : MonoBehaviour
                 ToggleGhost();
         }
 
-        if (segmentActive)
-        {
-            float segmentTime = Time.time - segmentStartTime;
-            velText.text += $"\nSegment: {segmentTime:0.000}";
-        }
-
         if (ghostOn && !ghostPlaying)
         {
             ghostPos.Add(transform.position);
@@ -259,6 +256,12 @@ public class PlayerController : MonoBehaviour
             float speed2 = horizVelo.magnitude * 10;
         
             velText.text = $"vel: {speed:0.00} ({v.x:0.00}, {v.y:0.00}, {v.z:0.00}) [s: {speed2}]";
+        }
+
+        if (segmentActive)
+        {
+            float segmentTime = Time.time - segmentStartTime;
+            velText.text += $"\nSegment: {segmentTime:0.000}";
         }
 
         playerCamera.fieldOfView = 90f;
