@@ -13,12 +13,11 @@ namespace UnityEngine.InputSystem
     public class InputBinding
     {
         public string name, path, action, overridePath;
-        public bool isComposite, isPartOfComposite;
     }
 
     public class InputAction
     {
-        public string name, type;
+        public string name;
         internal List<InputBinding> bindings;
         Vector2 value;
         int pressedFrame = -1;
