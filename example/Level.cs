@@ -23,7 +23,7 @@ public static class Level
         string Option(string name, string fallback) => Array.IndexOf(args, name) is var i && i >= 0 ? args[i + 1] : fallback;
         Screen.width = int.Parse(Option("-screen-width", "1920"));
         Screen.height = int.Parse(Option("-screen-height", "1080"));
-        var area = Option("-safe-area", $"0,0,{Screen.width},{Screen.height}").Split(',').Select(float.Parse).ToArray();
+        var area = Option("-safe-area", $"0,0,{Screen.width},{Screen.height}").Split(',').Select(Number).ToArray();
         Screen.safeArea = new Rect(area[0], area[1], area[2], area[3]);
         controls = InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayerControls.inputactions")));
         mixer = new AudioMixer();
@@ -100,6 +100,8 @@ public static class Level
         Add<CameraMover>(menuCamera, ("camTarget", camera.transform));
     }
 
+    static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+
     static GameObject Find(string name) => Engine.Objects.FirstOrDefault(o => o.name == name) ?? throw new ArgumentException("Kein Objekt " + name);
 
     // One command, then at least one frame.
@@ -113,10 +115,10 @@ public static class Level
             case "hold": Engine.Held.Add(words[1]); break;
             case "release": Engine.Held.Remove(words[1]); break;
             case "press": Engine.Held.Add(words[1]); Engine.Frame(); Engine.Held.Remove(words[1]); break;
-            case "mouse": Engine.MouseDelta = new Vector2(float.Parse(words[1]), float.Parse(words[2])); break;
-            case "scroll": Engine.Scroll = float.Parse(words[1]); break;
+            case "mouse": Engine.MouseDelta = new Vector2(Number(words[1]), Number(words[2])); break;
+            case "scroll": Engine.Scroll = Number(words[1]); break;
             case "wait":
-                for (int i = 1; i < Math.Round(float.Parse(words[1]) * 60); i++)
+                for (int i = 1; i < Math.Round(Number(words[1]) * 60); i++)
                     Engine.Frame();
                 break;
             case "touch": Find(words[1]).SendMessage("OnTriggerEnter", GameObject.Find("Player").GetComponent<Collider>()); break;

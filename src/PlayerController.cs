@@ -283,6 +283,7 @@ public class PlayerController : MonoBehaviour
         if (ghostOn)
         {
             ghostPos.Clear();
+            ghostPlaying = false;
             Debug.Log("Ghost Recording ON");
         }
         else

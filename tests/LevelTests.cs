@@ -136,6 +136,14 @@ public class LevelTests : LevelTest
         Run("wait 0");
         Assert.Equal("disabled", Get<Image>("Resume").sprite.name);
         Assert.False(Get<Button>("Resume").interactable);
+        var icon = new GameObject("Icon");
+        icon.AddComponent<Button>();
+        icon.AddComponent<Image>();
+        icon.AddComponent<RectTransform>();
+        var iconButton = icon.AddComponent<LORVARELButton>();
+        (iconButton.isIconButton, iconButton.buttonIcon) = (true, new GameObject("IconImage").AddComponent<Image>());
+        Run("wait 0");
+        Assert.Equal("RGBA(0.000, 0.000, 0.000, 1.000)", iconButton.buttonIcon.color.ToString());
     }
 
     [Fact]

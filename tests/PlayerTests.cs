@@ -22,6 +22,12 @@ public class PlayerTests : LevelTest
         Run("wait 1");
         Assert.Equal("", Text("Countdown"));
         Assert.InRange(TimerTime, 0.95f, 1.05f);
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
+        System.Globalization.CultureInfo.CurrentCulture = comma;
+        Run("wait 0.5");
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        Assert.InRange(TimerTime, 1.45f, 1.55f);
     }
 
     [Fact]
@@ -124,6 +130,8 @@ public class PlayerTests : LevelTest
         Assert.True(z < PlayerPosition.z);
         Run("wait 0.1");
         Assert.InRange(ghost.transform.position.z - z, 0.9, 1.1);
+        Run("press g", "release w", "hold d", "wait 0.5", "press g", "wait 0.1");
+        Assert.True(ghost.transform.position.x > 0);
         Run("press r");
         Assert.Equal(1, Logged("Ghost cleared."));
         Assert.True(ghost == null);

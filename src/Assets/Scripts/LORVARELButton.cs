@@ -60,7 +60,7 @@ public class LORVARELButton : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     {
         buttonSprite = GetComponent<Image>();
         buttonSprite.sprite = defaultSprite;
-        buttonTextTransform = buttonText.GetComponent<RectTransform>();
+        buttonTextTransform = buttonText != null ? buttonText.GetComponent<RectTransform>() : null;
         buttonTransform = GetComponent<RectTransform>();
         buttonButton = GetComponent<Button>();
         if (hasMovement)
