@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -22,11 +23,11 @@ public class PlayerTests : LevelTest
         Run("wait 1");
         Assert.Equal("", Text("Countdown"));
         Assert.InRange(TimerTime, 0.95f, 1.05f);
-        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
-        System.Globalization.CultureInfo.CurrentCulture = comma;
+        CultureInfo.CurrentCulture = comma;
         Run("wait 0.5");
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.InRange(TimerTime, 1.45f, 1.55f);
     }
 
