@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 9-13 and 15-18: the level's and the menus' jobs.
+// The death zone, the finish, the timer, pause, volume, rebinds, the LORVAREL button, the safe area and the menu camera.
 public class LevelTests : LevelTest
 {
     static float? Volume() => Get<SettingsHandler>("Settings").master.GetFloat("masterVolume", out var value) ? value : null;

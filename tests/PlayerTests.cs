@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-8 and 14: the run's start and the player's own jobs.
+// The run's start, movement, noclip, the HUD, training slots, the ghost, the reset key and the input handler.
 public class PlayerTests : LevelTest
 {
     [Fact]
