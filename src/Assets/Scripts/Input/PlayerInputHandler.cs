@@ -29,7 +29,7 @@ public class PlayerInputHandler : MonoBehaviour
     InputAction slot4Action;
     InputAction slot5Action;
 
-    [Header("Action Map Names")]
+    [Header("Action Names")]
     [SerializeField] string move = "Movement";
     [SerializeField] string look = "Look";
     [SerializeField] string escape = "Escape";
