@@ -31,8 +31,7 @@ public class SettingsHandler : MonoBehaviour
         master.SetFloat("masterVolume", value);
 
 
-        float outmaster;
-        master.GetFloat("masterVolume", out outmaster);
+        master.GetFloat("masterVolume", out _);
         PlayerPrefs.SetFloat("Korkenrimpa-Volume", value);
         PlayerPrefs.Save();
 
